@@ -1,0 +1,19 @@
+using Android.Runtime;
+
+#pragma warning disable 1591, 414
+
+namespace MainNS.Droid {
+    public partial class Resource {
+        public partial class Color {
+            static Color()
+            {
+                Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            private Color()
+            {
+            }
+        }
+    }
+}
+#pragma warning restore 1591, 414

@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+
+namespace MainNS
+{
+    public class CustomEntry: Entry
+    {
+        public CustomEntry()
+        { }
+    }
+}

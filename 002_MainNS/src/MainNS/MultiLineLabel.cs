@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace MainNS
+{
+    public class MultiLineLabel : Label
+    {
+        public MultiLineLabel()
+        {
+
+        }
+    }
+}
