@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Helpers;
-using Xamarin.Helpers.RemoteNotifications;
+using static Xamarin.Helpers.RemoteNotifications;
 using Syncfusion.Licensing;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
@@ -34,6 +34,8 @@ namespace MainNS
         public static string BaseImageUrl { get; } = "https://cdn.syncfusion.com/essential-ui-kit-for-xamarin.forms/common/uikitimages/";
 
         public static bool UseMockDataStore = false;
+        public static bool test = false;
+        public static string TestCredentials = "";
 
         public static bool IsLoggedIn = false;
         public static string APIURL = APIURLDefault;

@@ -291,6 +291,7 @@ namespace MainNS {
         /// </summary>
         async void Logout_Clicked(System.Object sender, System.EventArgs e) {
             var response = await App.httpclient.GetAsync(App.orgInfo.ItemAccess.LogoutUrl);
+            App.IsLoggedIn = false;
             await Navigation.PopAsync(true);
         }
 

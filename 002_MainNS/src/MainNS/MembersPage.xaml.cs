@@ -5,7 +5,7 @@ using Xamarin.Forms;
 using MainNS.Models;
 using MainNS.Views;
 using MainNS.ViewModels;
-using MainNS.Api;
+using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using Xamarin.Essentials;
 using MainNS.Models.Navigation;

@@ -1,7 +1,5 @@
-using MainNS.Models.Articles;
 using MainNS.Models.Navigation;
 using MainNS.ViewModels;
-using MainNS.Views.Secondary;
 using System;
 using Xamarin.Forms;
 
@@ -26,7 +24,7 @@ namespace MainNS
             if (item == null)
                 return;
 
-            await Navigation.PushAsync(new InAppBrowser("", item.title, App.APIURL + item.permalink));
+            await Navigation.PushAsync(new InAppBrowser("", item.title, App.APIURL + item.permalink, false));
             (viewModel.activeTab == "eblast" ? EblastsListView : NewsListView).SelectedItem = null;
         }
 

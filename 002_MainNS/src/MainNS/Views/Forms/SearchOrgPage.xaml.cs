@@ -6,14 +6,7 @@ using Xamarin.Forms.Xaml;
 using MainNS.Models;
 using MainNS.ViewModels.Forms;
 using System.Threading.Tasks;
-using MainNS.Models.Local;
-using MainNS.Services;
 using Plugin.Connectivity;
-using MainNS.Views.Tabs;
-using MainNS.Views.Tabs.Forms;
-using MainNS.Views.Tabs.Rounds;
-using MainNS.Helpers;
-using MainNS.Views.Menu;
 
 namespace MainNS.Views.Forms
 {

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace MainNS.Controls
+{
+    public class BorderlessEntry : Entry
+    {
+    }
+}
