@@ -1,4 +1,4 @@
-#pragma warning disable 1591
+#pragma warning disable 1591, 414
 
 namespace MainNS.Droid {
 	
@@ -12,5 +12,62 @@ namespace MainNS.Droid {
 		static Resource() {
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 		}
+		
+		public partial class Attribute {
+			
+			static Attribute() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Attribute() {
+			}
+		}
+		
+		public class Boolean {
+			
+			// aapt resource value: 0x7f050000
+			public const int abc_action_bar_embed_tabs = 2130968576;
+			
+			// aapt resource value: 0x7f050001
+			public const int abc_config_actionMenuItemAllCaps = 2130968577;
+			
+			// aapt resource value: 0x7f050002
+			public const int config_materialPreferenceIconSpaceReserved = 2130968578;
+			
+			// aapt resource value: 0x7f050003
+			public const int mtrl_btn_textappearance_all_caps = 2130968579;
+			
+			static Boolean() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Boolean() {
+			}
+		}
+		
+        public partial class Color {
+            static Color()
+            {
+                Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            private Color()
+            {
+            }
+        }
+		
+		public partial class Style
+		{
+			
+			static Style()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style()
+			{
+			}
+		}
 	}
 }
+#pragma warning restore 1591, 414

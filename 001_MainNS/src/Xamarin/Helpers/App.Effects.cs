@@ -371,6 +371,17 @@ namespace Xamarin.Helpers
             return httpClient;
         }
 
+        /// <summary>
+        /// With App.SSLPinning, a certificate passes only when its public key holds the pin App.APISSL;
+        /// without it, the system's verdict decides.
+        /// </summary>
+        public static bool ValidateServerCertificate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+        {
+            if (MainNS.App.SSLPinning)
+                return !string.IsNullOrEmpty(MainNS.App.APISSL) && certificate != null && certificate.GetPublicKeyString().IndexOf(MainNS.App.APISSL, StringComparison.OrdinalIgnoreCase) != -1;
+            return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
+        }
+
         public static void CrashLogger(Exception ex, string request)
         {
             Crashes.TrackError(ex, new Dictionary<string, string>

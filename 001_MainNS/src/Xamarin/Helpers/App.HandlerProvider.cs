@@ -6,6 +6,8 @@ using MainNS;
 using Xamarin.Forms;
 using static Xamarin.Helpers.Common;
 
+[assembly: Dependency(typeof(Xamarin.Helpers.HandlerProvider))]
+
 namespace Xamarin.Helpers
 {
 	public class HandlerProvider : IHandlerProvider

@@ -2,6 +2,8 @@ using System;
 using AndroidHUD;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Xamarin.Helpers.HUDProvider))]
+
 namespace Xamarin.Helpers
 {
     public class HUDProvider : IHUDProvider
