@@ -48,7 +48,7 @@ namespace Android
         readonly List<Notification> notifications = new List<Notification>();
         readonly List<Action> tappables = new List<Action>();
         readonly List<(string Label, Action Tap)> targets = new List<(string, Action)>();
-        readonly Dictionary<int, Action<string>> fieldNumbers = new Dictionary<int, Action<string>>();
+        readonly List<(int Number, string Label, Action<string> Set)> fields = new List<(int, string, Action<string>)>();
         int busy;
         (string Kind, string Text) hud;
         Activity activity;
@@ -156,7 +156,8 @@ namespace Android
                 tracked.Add(task);
         }
 
-        /// <summary>Waits until the UI thread and the web views have been quiet for a moment.</summary>
+        /// <summary>Waits, as a user would, until the UI thread and the web views have been quiet for a moment
+        /// and no progress spinner is up.</summary>
         public void WaitIdle(int quietMs = 300, int maxMs = 15000)
         {
             var start = DateTime.UtcNow;
@@ -169,7 +170,10 @@ namespace Android
                     tracked.RemoveAll(t => t.IsCompleted);
                     pending = tracked.Count > 0;
                 }
-                if (pending || Volatile.Read(ref busy) > 0)
+                bool spinning;
+                lock (dialogs)
+                    spinning = hud.Kind == "progress" && dialogs.Count == 0;
+                if (pending || spinning || Volatile.Read(ref busy) > 0)
                     quietSince = DateTime.UtcNow;
                 else if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= quietMs)
                     return;
@@ -203,6 +207,7 @@ namespace Android
                     if (e is Page p)
                         p.IsPlatformEnabled = true;
                 top.SendAppearing();
+                Draw();
             }
         }
 
@@ -314,7 +319,7 @@ namespace Android
         {
             tappables.Clear();
             targets.Clear();
-            fieldNumbers.Clear();
+            fields.Clear();
             var sb = new StringBuilder();
             var page = InForeground ? TopPage() : null;
             if (page == null)
@@ -364,7 +369,7 @@ namespace Android
         {
             tappables.Add(() => { });
             targets.Add((placeholder, null));
-            fieldNumbers[tappables.Count] = set;
+            fields.Add((tappables.Count, placeholder, set));
             return $"[{tappables.Count}: {placeholder}: {text}]";
         }
 
@@ -477,12 +482,12 @@ namespace Android
                     break;
                 case "type":
                     string[] parts = rest.Split(' ', 2);
-                    Action<string> set = int.TryParse(parts[0], out int n) && fieldNumbers.ContainsKey(n) ? fieldNumbers[n]
-                        : fieldNumbers.Count > 0 && !int.TryParse(parts[0], out _) ? fieldNumbers.Last().Value : null;
-                    if (set == null)
-                        throw new ArgumentException("no such field: " + parts[0]);
-                    string value = int.TryParse(parts[0], out _) ? (parts.Length > 1 ? parts[1] : "") : rest;
-                    Invoke(() => set(value));
+                    var field = fields.FirstOrDefault(f => f.Number.ToString() == parts[0] || (f.Label ?? "").StartsWith(parts[0], StringComparison.OrdinalIgnoreCase));
+                    if (field.Set == null && fields.Count > 0)
+                        (field, parts) = (fields.Last(), new[] { "", rest });
+                    if (field.Set == null)
+                        throw new ArgumentException("no field to type into");
+                    Invoke(() => field.Set(parts.Length > 1 ? parts[1] : ""));
                     break;
                 case "back":
                     Invoke(Back);
@@ -512,7 +517,7 @@ namespace Android
             WaitIdle();
         }
 
-        public const string Help = "commands: tap N|TEXT, type N TEXT (or type TEXT into the last field), back, home, open, " +
+        public const string Help = "commands: tap N|TEXT, type N|FIELD TEXT (or type TEXT into the last field), back, home, open, " +
             "push key=value ... (_ for spaces), token TOKEN, offline, online, quit";
 
         Action FindTarget(string what)

@@ -51,10 +51,17 @@ namespace Syncfusion.ListView.XForms
             set { SetValue(TapCommandProperty, value); }
         }
 
-        public new DataTemplate ItemTemplate
+        DataTemplate rowTemplate;
+
+        /// <summary>The item template gives views, as SfListView's does; each becomes a row.</summary>
+        protected override void OnPropertyChanged(string propertyName = null)
         {
-            get { return base.ItemTemplate; }
-            set { base.ItemTemplate = new DataTemplate(() => new ViewCell { View = (View)value.CreateContent() }); }
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == ItemTemplateProperty.PropertyName && ItemTemplate != null && ItemTemplate != rowTemplate)
+            {
+                var template = ItemTemplate;
+                ItemTemplate = rowTemplate = new DataTemplate(() => new ViewCell { View = (View)template.CreateContent() });
+            }
         }
 
         public SfListView()
