@@ -66,10 +66,7 @@ namespace Android
             lock (logLock)
             {
                 if (line != null)
-                {
-                    log.AppendLine(line);
                     Console.WriteLine(line);
-                }
                 return log.ToString();
             }
         }
