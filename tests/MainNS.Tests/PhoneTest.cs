@@ -70,6 +70,19 @@ namespace MainNS.Tests
         /// <summary>The requests that the API has answered since the test began.</summary>
         protected string[] Received => ApiServer.Received.Skip(received).ToArray();
 
+        /// <summary>Waits up to ten seconds for the screen to show the text, and gives the screen.</summary>
+        protected static string WaitFor(string text)
+        {
+            string screen = Phone.Screen();
+            for (int i = 0; i < 100 && !screen.Contains(text); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                Phone.WaitIdle();
+                screen = Phone.Screen();
+            }
+            return screen;
+        }
+
         protected static string Open(string name) => Do("type 1 " + name, "tap SEARCH", "tap " + name);
 
         protected static string Login(string username, string password) =>
