@@ -46,9 +46,9 @@ namespace MainNS.Tests
             Assert.Contains("[9: (image https://cdn.example.org/icons/facebook.png)]", screen);
 
             Do("tap Website", "tap Call Us", "tap 9");
-            Assert.Contains("[handed to browser] https://www.riverside.example.org/", Shown);
+            Assert.Contains("[handed to browser] https://www.riverside.example.org/", ShownOnce("riverside.example.org/"));
             Assert.Contains("[handed to dialer] tel:5551234567", Shown);
-            Assert.Contains("[handed to browser] https://facebook.com/riverside.example", Shown);
+            Assert.Contains("[handed to browser] https://facebook.com/riverside.example", ShownOnce("facebook.com"));
 
             Assert.Contains("Founded by twelve shop owners", Do("tap More", "tap History"));
             Assert.Contains("About Riverside", Do("back", "tap About Us"));
@@ -174,7 +174,8 @@ namespace MainNS.Tests
 
             Do("home", "push message=Board_meeting msgtitle=Reminder gourl=" + ApiUrl + "/events/ev-102/data gourltype=event");
             Assert.Contains("[notification] Reminder: Board meeting", Shown);
-            Assert.Contains("[dialog] Reminder: Board meeting [OK]", Shown.Split("[notification]")[1] + Do("tap notification: Reminder") + Shown);
+            Do("tap notification: Reminder");
+            Assert.Contains("[dialog] Reminder: Board meeting [OK]", Shown.Split("[notification] Reminder")[1]);
             Assert.Contains("Elections and budget.", Do("tap OK"));
         }
 
@@ -182,8 +183,7 @@ namespace MainNS.Tests
         public void Gallery_shows_its_photos_in_the_photo_browser()
         {
             Phone.Invoke(() => App.openGallery(ApiUrl + "/gallery/gala-2026"));
-            Phone.WaitIdle();
-            string screen = Phone.Screen();
+            string screen = WaitFor("=== Photos ===");
             Assert.Contains("=== Photos ===", screen);
             Assert.Contains("(image https://cdn.example.org/gala/1.jpg)", screen);
             Assert.Contains("Award ceremony", screen);

@@ -67,6 +67,14 @@ namespace MainNS.Tests
         /// <summary>What the phone has shown since the test began: HUD, dialogs, hand-offs, notifications.</summary>
         protected string Shown => Phone.Log().Substring(mark);
 
+        /// <summary>What the phone has shown, once it has shown the text or ten seconds have passed.</summary>
+        protected string ShownOnce(string text)
+        {
+            for (int i = 0; i < 100 && !Shown.Contains(text); i++)
+                System.Threading.Thread.Sleep(100);
+            return Shown;
+        }
+
         /// <summary>The requests that the API has answered since the test began.</summary>
         protected string[] Received => ApiServer.Received.Skip(received).ToArray();
 
