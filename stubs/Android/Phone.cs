@@ -332,7 +332,6 @@ namespace Android
             }
             else
             {
-                var navigation = Application.MainPage as NavigationPage;
                 bool back = page.Navigation.NavigationStack.Count > 1 && NavigationPage.GetHasBackButton(page);
                 sb.AppendLine($"=== {(back ? "< " : "")}{page.Title} ===");
                 var toolbar = page.ToolbarItems.Select(item => Target(item.Text, () => ((IMenuItemController)item).Activate()));
