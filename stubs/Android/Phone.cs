@@ -46,7 +46,6 @@ namespace Android
         readonly ConditionalWeakTable<Element, IVisualElementRenderer> renderers = new ConditionalWeakTable<Element, IVisualElementRenderer>();
         readonly List<Dialog> dialogs = new List<Dialog>();
         readonly List<Notification> notifications = new List<Notification>();
-        readonly List<Action> tappables = new List<Action>();
         readonly List<(string Label, Action Tap)> targets = new List<(string, Action)>();
         readonly List<(int Number, string Label, Action<string> Set)> fields = new List<(int, string, Action<string>)>();
         int busy;
@@ -281,12 +280,12 @@ namespace Android
 
         public void ShowHud(string kind, string text, TimeSpan? timeout)
         {
-            var shown = (kind, text);
-            hud = shown;
+            var current = (kind, text);
+            hud = current;
             if (kind != null && !string.IsNullOrEmpty(text))
                 Log($"[HUD {kind}] {text}");
             if (timeout != null)
-                Task.Delay(timeout.Value).ContinueWith(_ => { if (hud == shown) hud = default; });
+                Task.Delay(timeout.Value).ContinueWith(_ => { if (hud == current) hud = default; });
         }
 
         public void Notify(int id, Notification notification)
@@ -314,7 +313,6 @@ namespace Android
 
         string Draw()
         {
-            tappables.Clear();
             targets.Clear();
             fields.Clear();
             var sb = new StringBuilder();
@@ -337,7 +335,7 @@ namespace Android
                 var toolbar = page.ToolbarItems.Select(item => Target(item.Text, () => ((IMenuItemController)item).Activate()));
                 if (toolbar.Any())
                     sb.AppendLine(string.Join(" ", toolbar));
-                Draw(page, sb, "");
+                Draw(page, sb);
             }
             lock (dialogs)
                 foreach (var dialog in dialogs)
@@ -356,17 +354,15 @@ namespace Android
 
         string Target(string label, Action tap)
         {
-            tappables.Add(tap);
             targets.Add((label, tap));
-            return $"[{tappables.Count}: {label}]";
+            return $"[{targets.Count}: {label}]";
         }
 
         string Field(string placeholder, string text, Action<string> set)
         {
-            tappables.Add(() => { });
             targets.Add((placeholder, null));
-            fields.Add((tappables.Count, placeholder, set));
-            return $"[{tappables.Count}: {placeholder}: {text}]";
+            fields.Add((targets.Count, placeholder, set));
+            return $"[{targets.Count}: {placeholder}: {text}]";
         }
 
         void Answer(Dialog dialog, Action press)
@@ -396,38 +392,38 @@ namespace Android
         string Inline(Element element)
         {
             var sb = new StringBuilder();
-            Draw(element, sb, "", inline: true);
+            Draw(element, sb, inline: true);
             return string.Join(" ", sb.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0));
         }
 
-        void Draw(Element element, StringBuilder sb, string indent, bool inline = false)
+        void Draw(Element element, StringBuilder sb, bool inline = false)
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
             if (!inline && element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
             {
-                sb.AppendLine(indent + Target(Inline(element), () => tap.SendTapped(view)));
+                sb.AppendLine(Target(Inline(element), () => tap.SendTapped(view)));
                 return;
             }
             switch (element)
             {
                 case Label label:
                     if (!string.IsNullOrEmpty(label.Text))
-                        sb.AppendLine(indent + label.Text);
+                        sb.AppendLine(label.Text);
                     return;
                 case Button button:
-                    sb.AppendLine(indent + (inline ? "[" + button.Text + "]" : Target(button.Text, button.SendClicked)));
+                    sb.AppendLine((inline ? "[" + button.Text + "]" : Target(button.Text, button.SendClicked)));
                     return;
                 case Entry entry:
-                    sb.AppendLine(indent + Field(entry.Placeholder, entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text, text => entry.Text = text));
+                    sb.AppendLine(Field(entry.Placeholder, entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text, text => entry.Text = text));
                     return;
                 case SearchBar search:
-                    sb.AppendLine(indent + Field(search.Placeholder, search.Text, text => search.Text = text));
+                    sb.AppendLine(Field(search.Placeholder, search.Text, text => search.Text = text));
                     return;
                 case Image image:
                     string source = Describe(image.Source);
                     if (source != null)
-                        sb.AppendLine(indent + $"(image {source})");
+                        sb.AppendLine($"(image {source})");
                     return;
                 case ListView list:
                     var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
@@ -436,7 +432,7 @@ namespace Android
                         int index = i;
                         var cell = cells[i];
                         string row = cell is ViewCell viewCell ? Inline(viewCell.View) : cell is TextCell textCell ? textCell.Text : cell.ToString();
-                        sb.AppendLine(indent + Target(row, () => list.NotifyRowTapped(index, cell)));
+                        sb.AppendLine(Target(row, () => list.NotifyRowTapped(index, cell)));
                     }
                     return;
             }
@@ -451,16 +447,16 @@ namespace Android
                 }
                 if (renderer.NativeView is Android.Webkit.WebView web)
                 {
-                    sb.AppendLine(indent + $"<web {web.Url}> {web.PageTitle}");
+                    sb.AppendLine($"<web {web.Url}> {web.PageTitle}");
                     foreach (var line in web.PageText.Split('\n'))
-                        sb.AppendLine(indent + "  " + line);
+                        sb.AppendLine("  " + line);
                     foreach (var link in web.Links)
-                        sb.AppendLine(indent + "  " + Target("link: " + link.Text, () => web.Follow(link.Url)));
+                        sb.AppendLine("  " + Target("link: " + link.Text, () => web.Follow(link.Url)));
                     return;
                 }
             }
             foreach (var child in ((IElementController)element).LogicalChildren)
-                Draw(child, sb, indent, inline);
+                Draw(child, sb, inline);
         }
 
         /// <summary>Carries out one typed command; see Help.</summary>
@@ -518,8 +514,8 @@ namespace Android
 
         Action FindTarget(string what)
         {
-            if (int.TryParse(what, out int n) && n >= 1 && n <= tappables.Count)
-                return tappables[n - 1];
+            if (int.TryParse(what, out int n) && n >= 1 && n <= targets.Count)
+                return targets[n - 1].Tap ?? (() => { });
             var match = targets.FirstOrDefault(t => t.Tap != null && string.Equals(t.Label, what, StringComparison.OrdinalIgnoreCase));
             if (match.Tap == null)
                 match = targets.FirstOrDefault(t => t.Tap != null && t.Label.Contains(what, StringComparison.OrdinalIgnoreCase));
