@@ -90,6 +90,7 @@ namespace Android.Content
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, long value) => Put(name, value);
+        internal void ReplaceExtras(Intent from) => Extras = from.Extras;
 
         Intent Put(string name, object value)
         {

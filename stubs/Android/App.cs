@@ -57,6 +57,7 @@ namespace Android.App
         public Android.Widget.EditText Input { get; private set; }
         public bool Cancelable { get; private set; } = true;
         public List<(string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons { get; } = new List<(string, EventHandler<DialogClickEventArgs>)>();
+        public event EventHandler CancelEvent;
 
         public class Builder
         {
@@ -75,7 +76,7 @@ namespace Android.App
             {
                 Phone.Current.ShowDialog(new Phone.Dialog(dialog.Title, dialog.Message, dialog.Input,
                     dialog.Buttons.ConvertAll(b => (b.Text, (Action)(() => b.Handler?.Invoke(dialog, new DialogClickEventArgs())))),
-                    dialog.Cancelable ? (Action)(() => { }) : null));
+                    dialog.Cancelable ? (Action)(() => dialog.CancelEvent?.Invoke(dialog, EventArgs.Empty)) : null));
                 return dialog;
             }
         }
@@ -97,6 +98,7 @@ namespace Android.App
 
     public class Notification
     {
+        internal int Id { get; set; }
         public string Title { get; set; }
         public string Text { get; set; }
         public PendingIntent ContentIntent { get; set; }
@@ -113,13 +115,38 @@ namespace Android.App
     }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 0x40000000 }
+    public enum PendingIntentFlags { OneShot = 0x40000000, UpdateCurrent = 0x08000000 }
 
+    /// <summary>As on Android, a request code and an intent that differs only in extras and flags give back the
+    /// pending intent made before, whose extras change only with UpdateCurrent; a one-shot one ends when sent.</summary>
     public class PendingIntent
     {
+        static readonly Dictionary<(int, Type, string, string, string), PendingIntent> live = new Dictionary<(int, Type, string, string, string), PendingIntent>();
+        (int, Type, string, string, string) key;
+        PendingIntentFlags flags;
+
         public Intent Intent { get; private set; }
 
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            lock (live)
+            {
+                var key = (requestCode, intent.Component, intent.Action, intent.Data?.ToString(), intent.Type);
+                if (!live.TryGetValue(key, out PendingIntent pending))
+                    live[key] = pending = new PendingIntent { key = key, flags = flags, Intent = intent };
+                else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                    pending.Intent.ReplaceExtras(intent);
+                return pending;
+            }
+        }
+
+        internal void Send()
+        {
+            lock (live)
+                if (flags.HasFlag(PendingIntentFlags.OneShot))
+                    live.Remove(key);
+            Phone.Current.StartActivity(Intent);
+        }
     }
 
     public enum Importance { Foreground = 100, Background = 400 }

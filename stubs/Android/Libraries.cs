@@ -6,7 +6,7 @@ using Android.Content;
 
 namespace Java.Util
 {
-    public enum CalendarField { Year = 1, Month = 2, DayOfMonth = 5, HourOfDay = 11, Minute = 12 }
+    public enum CalendarField { Year = 1, Month = 2, DayOfMonth = 5, HourOfDay = 11, Minute = 12, Second = 13, Millisecond = 14 }
 
     public class TimeZone
     {
@@ -26,16 +26,18 @@ namespace Java.Util
     {
         TimeZoneInfo zone;
         readonly Dictionary<CalendarField, int> fields = new Dictionary<CalendarField, int>();
-        DateTime now;
 
         public static Calendar GetInstance(TimeZone timeZone)
         {
-            var calendar = new Calendar { zone = timeZone.Info, now = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, timeZone.Info) };
-            calendar.fields[CalendarField.Year] = calendar.now.Year;
-            calendar.fields[CalendarField.Month] = calendar.now.Month - 1;
-            calendar.fields[CalendarField.DayOfMonth] = calendar.now.Day;
-            calendar.fields[CalendarField.HourOfDay] = calendar.now.Hour;
-            calendar.fields[CalendarField.Minute] = calendar.now.Minute;
+            var calendar = new Calendar { zone = timeZone.Info };
+            DateTime now = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, timeZone.Info);
+            calendar.fields[CalendarField.Year] = now.Year;
+            calendar.fields[CalendarField.Month] = now.Month - 1;
+            calendar.fields[CalendarField.DayOfMonth] = now.Day;
+            calendar.fields[CalendarField.HourOfDay] = now.Hour;
+            calendar.fields[CalendarField.Minute] = now.Minute;
+            calendar.fields[CalendarField.Second] = now.Second;
+            calendar.fields[CalendarField.Millisecond] = now.Millisecond;
             return calendar;
         }
 
@@ -47,7 +49,7 @@ namespace Java.Util
             {
                 DateTime wall = new DateTime(fields[CalendarField.Year], 1, 1).AddMonths(fields[CalendarField.Month])
                     .AddDays(fields[CalendarField.DayOfMonth] - 1).AddHours(fields[CalendarField.HourOfDay])
-                    .AddMinutes(fields[CalendarField.Minute]).AddSeconds(now.Second).AddMilliseconds(now.Millisecond);
+                    .AddMinutes(fields[CalendarField.Minute]).AddSeconds(fields[CalendarField.Second]).AddMilliseconds(fields[CalendarField.Millisecond]);
                 return new DateTimeOffset(wall, zone.GetUtcOffset(wall)).ToUnixTimeMilliseconds();
             }
         }

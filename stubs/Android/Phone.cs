@@ -290,8 +290,12 @@ namespace Android
 
         public void Notify(int id, Notification notification)
         {
+            notification.Id = id;
             lock (notifications)
+            {
+                notifications.RemoveAll(n => n.Id == id);
                 notifications.Add(notification);
+            }
             Log($"[notification] {notification.Title}: {notification.Text}");
         }
 
@@ -377,7 +381,7 @@ namespace Android
             lock (notifications)
                 if (n.AutoCancel)
                     notifications.Remove(n);
-            StartActivity(n.ContentIntent.Intent);
+            n.ContentIntent.Send();
         }
 
         static string Describe(ImageSource source) => source switch

@@ -53,7 +53,7 @@ namespace MainNS.Tests
             Assert.Contains("Founded by twelve shop owners", Do("tap More", "tap History"));
             Assert.Contains("About Riverside", Do("back", "tap About Us"));
             Assert.Contains("Riverside Business Association Member Login", Do("back", "tap Members Area"));
-            Assert.Contains("About Us", Do("back", "tap Programs"));
+            Assert.Contains("Programs Desk", Do("back", "tap Programs"));
             Do("back", "back");
             Assert.Contains("[app closed]", Shown);
             Assert.Contains("=== Home screen ===", Phone.Screen());
@@ -73,6 +73,7 @@ namespace MainNS.Tests
             Do("back", "tap Forgot Password", "type alice@harbormed.example.org", "tap Reset Login");
             Assert.Contains("[HUD success] A new password has been sent to the email address provided.", Shown);
             Assert.Contains(Received, r => r.StartsWith("POST /members/forgot") && r.Contains("email=alice@harbormed.example.org"));
+            Assert.DoesNotContain("[HUD progress", Do("tap Forgot Password", "back"));
 
             Assert.Contains("Join Harbor Medical Society", Do("tap Join Now"));
             Assert.Contains("[1: Log out]", Do("back", "type Username alice", "type Password Secret123", "tap Log In"));
@@ -87,9 +88,15 @@ namespace MainNS.Tests
             string screen = Login("carol", "Garden7");
             Assert.Contains("Directory", screen);
             Assert.Contains("Resources", screen);
-            Assert.Contains("Harbor Medical Society Member Login", Do("tap Log out"));
+            Assert.Contains("Ethics Committee", Do("tap Committees"));
+            Assert.Contains("Harbor Medical Society Member Login", Do("back", "tap Log out"));
             Assert.False(App.IsLoggedIn);
             Assert.Contains(Received, r => r.StartsWith("GET /members/logout"));
+
+            Login("carol", "Garden7");
+            ServerUnreachable();
+            Assert.Contains("Harbor Medical Society Member Login", Do("tap Log out"));
+            Assert.DoesNotContain("[crash]", Shown);
         }
 
         [Fact]
@@ -107,8 +114,12 @@ namespace MainNS.Tests
             Assert.Contains("carol@harbormed.example.org", Do("tap Carol"));
             Assert.Contains("Seaside Surgical (Dover)", Do("back", "tap Advanced Search"));
 
+            var client = App.httpclient;
+            ServerUnreachable();
+            Assert.Contains("Carol Diaz", Do("back", "back", "tap Directory"));
+            App.httpclient = client;
             App.httpclient.GetAsync("/members/logout").Wait();
-            screen = Do("back", "back", "tap Directory");
+            screen = Do("back", "tap Directory");
             Assert.Contains("[HUD error] Your session has expired.", Shown);
             Assert.Contains("=== My Organizations ===", screen);
         }
@@ -128,7 +139,10 @@ namespace MainNS.Tests
             Assert.Contains("title=Cardiology Grand Rounds", calendar);
             long begin = long.Parse(calendar.Split("beginTime=")[1].Split(',')[0]);
             long expected = new DateTimeOffset(2027, 1, 20, 12, 30, 0, TimeSpan.Zero).ToUnixTimeMilliseconds();
-            Assert.InRange(begin, expected, expected + 59999);
+            Assert.Equal(expected, begin);
+
+            ServerUnreachable();
+            Assert.Contains("Cardiology Grand Rounds", Do("back", "back", "tap Events"));
         }
 
         [Fact]
@@ -138,10 +152,23 @@ namespace MainNS.Tests
             Login("alice", "Secret123");
             string screen = Do("tap E-Blasts");
             Assert.Contains("Flu season protocol update December 5, 2026", screen);
-            Assert.Contains("Society elects new president", Do("tap 2"));
-            Assert.Contains("Dr. Carol Diaz takes office.", Do("tap Society elects"));
+
+            // The news tab, tapped while the e-blasts refresh, gets its own items once that is done.
+            var news = (NewsViewModel)App.Navigation.NavigationStack.Last().BindingContext;
+            Phone.Invoke(() => { news.LoadItemsCommand.Execute(null); news.TabTappedCommand.Execute("2"); });
+            screen = WaitFor("Society elects new president");
+            Assert.Contains("Society elects new president", screen);
+            Assert.DoesNotContain("Flu season", screen);
+            Assert.Contains("Flu season", Do("tap 1"));
+
+            Assert.Contains("Dr. Carol Diaz takes office.", Do("tap 2", "tap Society elects"));
             Do("tap Share this Information");
             Assert.Contains($"[handed to share sheet] Society elects new president: {ApiUrl}/news/n-21", Shown);
+
+            ServerUnreachable();
+            Do("back");
+            Phone.Invoke(() => news.LoadItemsCommand.Execute(null));
+            Assert.Contains("Society elects new president", WaitFor("Society elects new president"));
         }
 
         [Fact]
@@ -172,11 +199,14 @@ namespace MainNS.Tests
             Assert.Contains("[dialog] Mixer: Doors open [OK]", Shown);
             Assert.Contains("Founded by twelve shop owners", Do("tap OK"));
 
-            Do("home", "push message=Board_meeting msgtitle=Reminder gourl=" + ApiUrl + "/events/ev-102/data gourltype=event");
+            Do("home", "push message=Doors_open msgtitle=Mixer", "push message=Board_meeting msgtitle=Reminder gourl=" + ApiUrl + "/events/ev-102/data gourltype=event");
             Assert.Contains("[notification] Reminder: Board meeting", Shown);
             Do("tap notification: Reminder");
             Assert.Contains("[dialog] Reminder: Board meeting [OK]", Shown.Split("[notification] Reminder")[1]);
             Assert.Contains("Elections and budget.", Do("tap OK"));
+
+            Do("push message=Canceled msgtitle=Gala gourl=" + ApiUrl + "/events/ev-999/data gourltype=event", "tap OK");
+            Assert.DoesNotContain("[crash]", Shown);
         }
 
         [Fact]

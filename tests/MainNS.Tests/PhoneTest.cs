@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using Android;
 using MainNS;
 using Microsoft.AspNetCore.Builder;
@@ -89,6 +92,16 @@ namespace MainNS.Tests
                 screen = Phone.Screen();
             }
             return screen;
+        }
+
+        /// <summary>Points the app's HTTP client at a loopback port where nothing listens, as when the server can't be reached.</summary>
+        protected static void ServerUnreachable()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            App.httpclient = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") };
         }
 
         protected static string Open(string name) => Do("type 1 " + name, "tap SEARCH", "tap " + name);

@@ -54,10 +54,10 @@ namespace FCMClient
                     resultIntent.PutExtra(key, remoteMessage.Data[key]);
                 }
 
-                PendingIntentFlags flags = PendingIntentFlags.OneShot;
+                PendingIntentFlags flags = PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent;
                 // Create a pending intent
                 var pendingIntent = PendingIntent.GetActivity(this, 100, resultIntent, flags);
-                var smallIconId = 2131165337;
+                var smallIconId = Resource.Drawable.icon;
 
                 var builder = new NotificationCompat.Builder(this, LocalNotification.CHANNEL_ID)
                     .SetSmallIcon(smallIconId)

@@ -95,7 +95,7 @@ namespace MainNS
             Navigation = MainPage.Navigation;
         }
 
-        public static void openURL(string title, string url, string urltype = "", bool shownav = false)
+        public static async void openURL(string title, string url, string urltype = "", bool shownav = false)
         {
             if (urltype.IndexOf("external") != -1 || (Device.RuntimePlatform == Device.Android && Regex.IsMatch(url, "facebook|twitter|linkedin|instagram")))
             {
@@ -125,8 +125,8 @@ namespace MainNS
                     }
                 });
 
-                String json = temptask.Result;
-                if (SharedCode.IsValidJson(json))
+                String json = await temptask;
+                if (SharedCode.IsValidJson(json) && JObject.Parse(json)["eventsdata"]?.HasValues == true)
                 {
 
                     eventDataModel deepevent = (JObject.Parse(json)["eventsdata"][0]).ToObject<eventDataModel>();

@@ -35,10 +35,11 @@ namespace MainNS
                     catch (HttpRequestException e)
                     {
                         App.SharedCode.CrashLogger(e, actionprops.List1Url);
+                        return items;
                     }
                     catch (TaskCanceledException)
                     {
-                        //intentionally empty          
+                        return items;
                     }
 
                     items = await Task.Run(() =>

@@ -14,7 +14,7 @@ namespace MainNS
         EventsViewModel viewModel;
         const int RequestLocationId = 44345;
 
-        public EventsPage(string filter = "",NavModel navitem = null)
+        public EventsPage(string filter,NavModel navitem)
         {
             InitializeComponent();
 

@@ -103,7 +103,7 @@ namespace MainNS
             navGrid.ColumnDefinitions.Add(columnDefinitionLeft);
             navGrid.ColumnDefinitions.Add(columnDefinitionRight);
             /* Row Definitions */
-            for (int i = 0; i < App.orgNav.Count() / 2; i++)
+            for (int i = 0; i < (App.orgNav.Count() + 1) / 2; i++)
             {
                 // Every row has a fixed height: 100 on Android phones, 120 everywhere else.
                 var rowDefinition = new RowDefinition { Height = new GridLength(Device.RuntimePlatform == "Android" && Device.Idiom == TargetIdiom.Phone ? 100 : 120) };
@@ -237,7 +237,7 @@ namespace MainNS
                         else if (navitem.ItemAction.Type == "subnav")
                         {
                             // Only "restricted" goes through LoginPage with the sub-items. Every
-                            // other access value pushes a fresh HomePage. Both use App.Navigation
+                            // other access value shows them on a MembersOnly page. Both use App.Navigation
                             // rather than this page's Navigation.
                             if (navitem.ItemAction.Access == "restricted")
                             {
@@ -245,7 +245,7 @@ namespace MainNS
                             }
                             else
                             {
-                                await App.Navigation.PushAsync(new HomePage(), true);
+                                await App.Navigation.PushAsync(new MembersOnly(navitem.ItemAction.SubNavItems.ToList()), true);
                             }
                         }
                     }),

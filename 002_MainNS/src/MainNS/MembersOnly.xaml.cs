@@ -101,9 +101,9 @@ namespace MainNS {
             ColumnDefinition col2 = new ColumnDefinition();
             navGrid.ColumnDefinitions.Add(col1);
             navGrid.ColumnDefinitions.Add(col2);
-            // Integer division gives one row per pair of tiles. With 6 items that is 3 rows; with
-            // 5 items it is 2, and the fifth tile is placed in row 2, beyond them.
-            for (int i = 0; i < (navmenu.Count()) / 2; i++) {
+            // One row per pair of tiles, rounded up: with 6 items that is 3 rows, and with 5 items
+            // also 3, the fifth tile alone in row 2.
+            for (int i = 0; i < (navmenu.Count() + 1) / 2; i++) {
                 RowDefinition rd = new RowDefinition();
                 // Android phones get 100-unit rows; every other platform and idiom gets 120.
                 rd.Height = new GridLength(Device.RuntimePlatform == "Android" && Device.Idiom == TargetIdiom.Phone ? 100 : 120);
@@ -208,12 +208,12 @@ namespace MainNS {
                         await Launcher.OpenAsync("tel:" + navitem.ItemAction.Url);
                     } else if (navitem.ItemAction.Type == "subnav") {
                         // A restricted submenu goes through the login page with a copy of its
-                        // items; any other "subnav" opens HomePage. Both use App.Navigation rather
-                        // than this page's stack.
+                        // items; any other "subnav" shows them on a new MembersOnly. Both use
+                        // App.Navigation rather than this page's stack.
                         if (navitem.ItemAction.Access == "restricted") {
                             await App.Navigation.PushAsync(new LoginPage(new List<NavModel>(navitem.ItemAction.SubNavItems), false), true);
                         } else {
-                            await App.Navigation.PushAsync(new HomePage(), true);
+                            await App.Navigation.PushAsync(new MembersOnly(new List<NavModel>(navitem.ItemAction.SubNavItems)), true);
                         }
                     }
                 });
@@ -287,10 +287,14 @@ namespace MainNS {
         }
 
         /// <summary>
-        /// The page pops once the logout request completes, whatever its status code.
+        /// The page pops once the logout request completes or fails, whatever its status code.
         /// </summary>
         async void Logout_Clicked(System.Object sender, System.EventArgs e) {
-            var response = await App.httpclient.GetAsync(App.orgInfo.ItemAccess.LogoutUrl);
+            try {
+                var response = await App.httpclient.GetAsync(App.orgInfo.ItemAccess.LogoutUrl);
+            } catch (Exception ex) {
+                App.SharedCode.CrashLogger(ex, App.orgInfo.ItemAccess.LogoutUrl);
+            }
             App.IsLoggedIn = false;
             await Navigation.PopAsync(true);
         }

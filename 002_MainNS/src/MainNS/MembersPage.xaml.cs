@@ -16,7 +16,7 @@ namespace MainNS
     public partial class MembersPage : ContentPage
     {
         MembersViewModel viewModel;
-        public MembersPage(string filter = "", NavModel navitem = null)
+        public MembersPage(string filter, NavModel navitem)
         {
             InitializeComponent();
             Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, "Back");

@@ -36,10 +36,11 @@ namespace MainNS
                     catch (HttpRequestException e)
                     {
                         App.SharedCode.CrashLogger(e, datatype == "eblast" ? actionprops.List1Url.Replace("[filter]", filter) : actionprops.List2Url);
+                        return items;
                     }
                     catch (TaskCanceledException )
                     {
-                        //intentionally empty          
+                        return items;
                     }
 
 

@@ -9,7 +9,7 @@ namespace MainNS
     {
         NewsViewModel viewModel;
 
-        public NewsPage(string filter = "", NavModel navitem = null)
+        public NewsPage(string filter, NavModel navitem)
         {
             InitializeComponent();
             Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, "Back");

@@ -59,6 +59,7 @@ namespace MainNS
                 return;
 
             IsBusy = true;
+            string tab = activeTab;
 
             try
             {
@@ -67,7 +68,7 @@ namespace MainNS
                 var items = await DataStore.GetItemsAsync(true, activeTab,filter, currentActionProps);
                 foreach (var item in items)
                 {
-                    (activeTab == "eblast" ? EblastItems : NewsItems).Add(item);
+                    (tab == "eblast" ? EblastItems : NewsItems).Add(item);
                 }
 
             }
@@ -79,6 +80,9 @@ namespace MainNS
             {
                 await Task.Delay(1000);
                 IsBusy = false;
+                // A tab opened while this load ran was not loaded then.
+                if (tab != activeTab && (activeTab == "eblast" ? EblastItems : NewsItems).Count == 0)
+                    LoadItemsCommand.Execute(null);
             }
         }
 

@@ -45,6 +45,19 @@ namespace MainNS.Droid {
 			}
 		}
 		
+		public partial class Drawable {
+			
+			// aapt resource value: 0x7f070099
+			public const int icon = 2131165337;
+			
+			static Drawable() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Drawable() {
+			}
+		}
+		
         public partial class Color {
             static Color()
             {

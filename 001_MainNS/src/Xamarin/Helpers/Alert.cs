@@ -44,7 +44,7 @@ namespace Xamarin.Helpers
                 {
                     builder.SetNegativeButton(cancelbutton, (s, e) => { tcs.SetResult("CANCELLED"); }); //When the Cancel button is optional
                 }
-                builder.Show();
+                builder.Show().CancelEvent += (s, e) => { tcs.SetResult("CANCELLED"); }; //Back or a tap outside the dialog cancels it
             });
 
             return tcs.Task;

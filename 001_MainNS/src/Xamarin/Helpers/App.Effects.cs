@@ -77,7 +77,7 @@ namespace Xamarin.Helpers
 
         public static void KeyChainSet(string key, string value)
         {
-            Xamarin.Essentials.SecureStorage.SetAsync(key, value);
+            System.Threading.Tasks.Task.Run(() => Xamarin.Essentials.SecureStorage.SetAsync(key, value)).Wait();
         }
 
         public static string KeyChainGet(string key)
@@ -94,6 +94,8 @@ namespace Xamarin.Helpers
             calendar.Set(Java.Util.CalendarField.Minute, min);
             calendar.Set(Java.Util.CalendarField.Month, (month - 1));
             calendar.Set(Java.Util.CalendarField.Year, yr);
+            calendar.Set(Java.Util.CalendarField.Second, 0);
+            calendar.Set(Java.Util.CalendarField.Millisecond, 0);
             return calendar.TimeInMillis;
         }
 
@@ -175,13 +177,13 @@ namespace Xamarin.Helpers
             resultIntent.PutExtra("msgtitle", msgtitle);
             resultIntent.PutExtra("message", msgbody);
 
-            global::Android.App.PendingIntent pendingIntent = global::Android.App.PendingIntent.GetActivity(Settings.AppContext, 0, resultIntent, global::Android.App.PendingIntentFlags.OneShot);
+            global::Android.App.PendingIntent pendingIntent = global::Android.App.PendingIntent.GetActivity(Settings.AppContext, 0, resultIntent, global::Android.App.PendingIntentFlags.OneShot | global::Android.App.PendingIntentFlags.UpdateCurrent);
 
             AndroidX.Core.App.NotificationCompat.Builder builder = new AndroidX.Core.App.NotificationCompat.Builder(Settings.AppContext, "location_notification")
                 .SetContentIntent(pendingIntent)
                 .SetContentTitle(msgtitle)
                 .SetContentText(msgbody)
-                .SetSmallIcon(2131165337)
+                .SetSmallIcon(MainNS.Droid.Resource.Drawable.icon)
                 .SetAutoCancel(true)
                 .SetDefaults((int)global::Android.App.NotificationDefaults.Sound);
             global::Android.App.Notification notification = builder.Build();
@@ -387,7 +389,7 @@ namespace Xamarin.Helpers
             Crashes.TrackError(ex, new Dictionary<string, string>
             {
                 {"Request", request},
-                {"Date", DateTime.Now.Date.ToString("MM/dd/yyyy HH:mm tt") },
+                {"Date", DateTime.Now.ToString("MM/dd/yyyy HH:mm tt") },
             });
         }
     }
@@ -426,7 +428,7 @@ namespace Xamarin.Helpers
         {
             string key = ((System.Linq.Expressions.MemberExpression)expr.Body).Member.Name;
             var value = global::Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(AppContext)
-                   .GetString(key, "");
+                   .GetString(key, null);
 
             if (value == null)
             {

@@ -34,8 +34,7 @@ namespace MainNS.ViewModels
 			IsBusy = true;
 
 			try {
-				// Clearing first means a failed fetch leaves the list empty rather than showing
-				// stale events.
+				// A failed fetch gives back the events that the last fetch found.
 				Items.Clear ();
 				var items = await DataStore.GetItemsAsync (true, "", "", currentActionProps);
 				foreach (var item in items) {

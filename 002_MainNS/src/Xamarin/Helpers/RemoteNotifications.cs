@@ -39,8 +39,7 @@ namespace Xamarin.Helpers
             // calling this again does nothing.
             if (remoteNotification.isnew)
             {
-                // If msgshow is true but msgshort is empty, neither branch runs, and the URL is
-                // not opened.
+                // A message to show is shown first; without one, the URL opens at once.
                 if (remoteNotification.msgshow && !String.IsNullOrEmpty(remoteNotification.msgshort))
                 {
                     MainNS.App.SharedCode.AlertShow(
@@ -62,7 +61,7 @@ namespace Xamarin.Helpers
                         }
                     );
                 }
-                else if (!remoteNotification.msgshow && !String.IsNullOrEmpty(remoteNotification.gourl))
+                else if (!String.IsNullOrEmpty(remoteNotification.gourl))
                 {
                     if (localRN.poproot)
                     {
