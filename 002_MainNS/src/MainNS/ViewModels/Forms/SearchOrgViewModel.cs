@@ -22,6 +22,7 @@ namespace MainNS.ViewModels.Forms
     public class SearchOrgViewModel : LoginViewModel
     {
         private string _searchWords = "";
+        private bool _waitingForConnection;
         public string SearchWords
         {
             get { return _searchWords; }
@@ -93,6 +94,12 @@ namespace MainNS.ViewModels.Forms
                 catch (Exception ex)
                 {
                     App.SharedCode.CrashLogger(ex, "/?p=mobile&page=orgsearch");
+                    // The early error paths have already cleared IsBusy and shown their message.
+                    if (IsBusy)
+                    {
+                        IsBusy = false;
+                        App.HUD.DisplayError("An error occurred. Please try again later.", 3);
+                    }
                 }
                 finally
                 {
@@ -108,11 +115,12 @@ namespace MainNS.ViewModels.Forms
                 App.HUD.DisplayError("Please make sure you have an active internet connection.", 3);
 
                 // we'll automatically rerun the function if the connection comes back
-                if (!string.IsNullOrEmpty("e6f89c17-9e3b-44a0-a916-ee984fce96b6"))
+                if (!string.IsNullOrEmpty("e6f89c17-9e3b-44a0-a916-ee984fce96b6") && !_waitingForConnection)
                 {
                     // Polls every 5 seconds while offline and keeps a progress HUD up. When the
                     // connection returns, it reruns the search once with the current text. The
-                    // loop then ends because its condition is false.
+                    // loop then ends because its condition is false. Only one loop runs at a time.
+                    _waitingForConnection = true;
                     while (!CrossConnectivity.Current.IsConnected)
                     {
                         await Task.Delay(5000);
@@ -124,6 +132,7 @@ namespace MainNS.ViewModels.Forms
                             SearchClicked(null);
                         }
                     }
+                    _waitingForConnection = false;
                 }
 
             }

@@ -69,7 +69,7 @@ namespace MainNS.ViewModels.Navigation
 
         /// <summary>
         /// Sets the selected org, loads its nav from cache or server, rebuilds the client, applies
-        /// branding, then pushes the next page. Failures inside the try are logged.
+        /// branding, then pushes the next page. Failures inside the try are logged and shown.
         /// </summary>
         public async void NavigateToNextPage(object selectedItem)
         {
@@ -235,6 +235,12 @@ namespace MainNS.ViewModels.Navigation
                 }
                 catch (Exception ex) {
                     App.SharedCode.CrashLogger(ex, "/?p=mobile&page=orgnav");
+                    // The early error paths have already cleared IsBusy and shown their message.
+                    if (IsBusy)
+                    {
+                        IsBusy = false;
+                        App.HUD.DisplayError("An error occurred. Please try again later.", 3);
+                    }
                 }
                 finally
                 {
