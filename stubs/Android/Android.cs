@@ -15,7 +15,7 @@ namespace Android.Runtime
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Q = 29 }
+    public enum BuildVersionCodes { O = 26, Q = 29 }
 
     public static class Build
     {

@@ -15,7 +15,7 @@ namespace FCMClient
         public static void CreateNotificationChannel()
         {
             // Notification channels are not supported on this Android version, exit
-            if ((int)Build.VERSION.SdkInt < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
                 return;
 
             string name = Common.AppName();

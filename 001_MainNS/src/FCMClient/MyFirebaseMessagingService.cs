@@ -56,7 +56,7 @@ namespace FCMClient
 
                 PendingIntentFlags flags = PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent;
                 // Create a pending intent
-                var pendingIntent = PendingIntent.GetActivity(this, 100, resultIntent, flags);
+                var pendingIntent = PendingIntent.GetActivity(this, LocalNotification.NOTIFICATION_ID, resultIntent, flags);
                 var smallIconId = Resource.Drawable.icon;
 
                 var builder = new NotificationCompat.Builder(this, LocalNotification.CHANNEL_ID)

@@ -189,9 +189,9 @@ namespace MainNS
 
                 photoBrowser.Show();
             }
-            catch (Exception bg)
+            catch (Exception ex)
             {
-                SharedCode.CrashLogger(bg, url);
+                SharedCode.CrashLogger(ex, url);
             }
         }
 

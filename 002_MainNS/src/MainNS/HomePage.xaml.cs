@@ -26,7 +26,7 @@ namespace MainNS
 
             // The navigation bar is hidden only when the literal is non-empty and the access mode
             // is exactly "public". Any other access value shows it.
-            NavigationPage.SetHasNavigationBar(this, (string.IsNullOrEmpty("ORGANIZATION_ID_PLACEHOLDER") || App.orgInfo.ItemAccess.Access != "public") ? true : false);
+            NavigationPage.SetHasNavigationBar(this, string.IsNullOrEmpty("ORGANIZATION_ID_PLACEHOLDER") || App.orgInfo.ItemAccess.Access != "public");
 
             //Setting Try
             if (!string.IsNullOrEmpty(App.orgInfo.ItemLogo))
@@ -41,12 +41,12 @@ namespace MainNS
                 // Needs four comma-separated numbers in Thickness order left, top, right, bottom,
                 // for example "10,0,10,0". Fewer parts throw an index error, and text that is not
                 // a number throws a format error.
-                var a = App.orgInfo.ItemLogoTabletMargin.Split(",");
-                logo.Margin = new Thickness(Convert.ToDouble(a[0]), Convert.ToDouble(a[1]), Convert.ToDouble(a[2]), Convert.ToDouble(a[3]));
+                var margins = App.orgInfo.ItemLogoTabletMargin.Split(",");
+                logo.Margin = new Thickness(Convert.ToDouble(margins[0]), Convert.ToDouble(margins[1]), Convert.ToDouble(margins[2]), Convert.ToDouble(margins[3]));
             } else if (!string.IsNullOrEmpty(App.orgInfo.ItemLogoMargin))
             {
-                var a = App.orgInfo.ItemLogoMargin.Split(",");
-                logo.Margin = new Thickness(Convert.ToDouble(a[0]), Convert.ToDouble(a[1]), Convert.ToDouble(a[2]), Convert.ToDouble(a[3]));
+                var margins = App.orgInfo.ItemLogoMargin.Split(",");
+                logo.Margin = new Thickness(Convert.ToDouble(margins[0]), Convert.ToDouble(margins[1]), Convert.ToDouble(margins[2]), Convert.ToDouble(margins[3]));
             }
 
             if (!string.IsNullOrEmpty(App.orgInfo.ItemLogoAspect))
@@ -60,13 +60,13 @@ namespace MainNS
             // the stack width and margin.
             if (Device.Idiom == TargetIdiom.Tablet && App.orgInfo.ItemLogoTabletMaxWidth > 0)
             {
-                logo.WidthRequest = (double)App.orgInfo.ItemLogoTabletMaxWidth;
+                logo.WidthRequest = App.orgInfo.ItemLogoTabletMaxWidth;
             }
 
             if (!string.IsNullOrEmpty(App.orgInfo.ItemNavMargin))
             {
-                var a = App.orgInfo.ItemNavMargin.Split(",");
-                navGrid.Margin = new Thickness(Convert.ToDouble(a[0]), Convert.ToDouble(a[1]), Convert.ToDouble(a[2]), Convert.ToDouble(a[3]));
+                var margins = App.orgInfo.ItemNavMargin.Split(",");
+                navGrid.Margin = new Thickness(Convert.ToDouble(margins[0]), Convert.ToDouble(margins[1]), Convert.ToDouble(margins[2]), Convert.ToDouble(margins[3]));
             }
 
             if (!string.IsNullOrEmpty(App.orgInfo.ItemNavBGColor))
@@ -79,9 +79,9 @@ namespace MainNS
             // 2-unit frame.
             if (App.orgInfo.ItemNavBorderSize > 0)
             {
-                navGrid.ColumnSpacing = (double)App.orgInfo.ItemNavBorderSize;
-                navGrid.RowSpacing = (double)App.orgInfo.ItemNavBorderSize;
-                navGrid.Padding = (Thickness)(double)App.orgInfo.ItemNavBorderSize;
+                navGrid.ColumnSpacing = App.orgInfo.ItemNavBorderSize;
+                navGrid.RowSpacing = App.orgInfo.ItemNavBorderSize;
+                navGrid.Padding = App.orgInfo.ItemNavBorderSize;
             }
 
 
@@ -140,21 +140,21 @@ namespace MainNS
                 else
                 {
                     var identicon = GetIcon.ByName(App.orgNav[i].ItemIcon);
-                    // The font family resource is per platform. The string cast below picks the
+                    // The font family resource is per platform. Its conversion to string picks the
                     // value for the running platform.
                     OnPlatform<string> fontOption = Xamarin.Forms.Application.Current.Resources[identicon.FontFamily] as Xamarin.Forms.OnPlatform<string>;
                     imageOption = new FontImageSource
                     {
-                        FontFamily = (String)fontOption,
-                        Size = (double)App.orgNav[i].ItemIconSize,
+                        FontFamily = fontOption,
+                        Size = App.orgNav[i].ItemIconSize,
                         Color = Color.FromHex(App.orgNav[i].ItemIconColor),
                         Glyph = identicon.IconCode
                     };
                 }
                 var navitemimage = new Image
                 {
-                    HeightRequest = (double)App.orgNav[i].ItemIconSize,
-                    WidthRequest = (double)App.orgNav[i].ItemIconSize,
+                    HeightRequest = App.orgNav[i].ItemIconSize,
+                    WidthRequest = App.orgNav[i].ItemIconSize,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.Center,
                     Source = imageOption
@@ -275,16 +275,16 @@ namespace MainNS
                     OnPlatform<string> fontOption = Xamarin.Forms.Application.Current.Resources[identicon.FontFamily] as Xamarin.Forms.OnPlatform<string>;
                     imageSocialOption = new FontImageSource
                     {
-                        FontFamily = (String)fontOption,
-                        Size = (double)App.orgNavSocial[i].ItemIconSize,
+                        FontFamily = fontOption,
+                        Size = App.orgNavSocial[i].ItemIconSize,
                         Color = Color.FromHex(App.orgNavSocial[i].ItemIconColor),
                         Glyph = identicon.IconCode
                     };
                 }
                 var navitemSocialImg = new Image
                 {
-                    HeightRequest = (double)App.orgNavSocial[i].ItemIconSize,
-                    WidthRequest = (double)App.orgNavSocial[i].ItemIconSize,
+                    HeightRequest = App.orgNavSocial[i].ItemIconSize,
+                    WidthRequest = App.orgNavSocial[i].ItemIconSize,
                     Margin = new Thickness(5),
                     Source = imageSocialOption
                 };

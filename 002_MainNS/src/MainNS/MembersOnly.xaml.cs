@@ -175,8 +175,7 @@ namespace MainNS {
                         //get titles
                         var actiontitles = navitem.ItemAction.ActionSheetItems.Select((item) => item.Title).ToArray();
                         //display the action sheet
-                        var result = await DisplayActionSheet(navitem.ItemAction.Title, "Cancel", null, actiontitles);
-                        string action = result;
+                        var action = await DisplayActionSheet(navitem.ItemAction.Title, "Cancel", null, actiontitles);
                         if ((action ?? "Cancel") != "Cancel") { // not cancel
                             // If titles repeat, the first match wins. The replacement NavModel
                             // carries only the name and action, so the branches below act on the

@@ -22,7 +22,7 @@ namespace Xamarin.Helpers
         public static string AppBundleId() { return Settings.AppContext.PackageName; }
         public static string AppName() { return Settings.AppContext.ApplicationInfo.LoadLabel(Settings.AppContext.PackageManager); }
         public static string AppVersion() { return Settings.AppContext.PackageManager.GetPackageInfo(Settings.AppContext.PackageName, 0).VersionName; }
-        public static string AppPlatform() { return (string)"Android"; }
+        public static string AppPlatform() { return "Android"; }
 
         public static async System.Threading.Tasks.Task<bool> forgotLogin(string apiURL, string forgotURL = "/recover-password/type/user")
         {
@@ -133,7 +133,6 @@ namespace Xamarin.Helpers
 
         public static bool touchID(Action<bool> callback)
         {
-            Context context = Settings.AppContext;
             return false;
         }
 
@@ -306,7 +305,7 @@ namespace Xamarin.Helpers
             {
                 try
                 {
-                    var obj = JToken.Parse(strInput);
+                    JToken.Parse(strInput);
                     return true;
                 }
                 catch (Newtonsoft.Json.JsonReaderException)

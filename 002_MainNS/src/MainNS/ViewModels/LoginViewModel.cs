@@ -75,7 +75,7 @@ namespace MainNS.ViewModels
                 catch (Exception ex)
                 {
                     App.SharedCode.CrashLogger(ex, "LoginViewModel");
-                    App.HUD.DisplayError("An error has occurred. Please try again later or contact us if you continue to experience the error.", 3);
+                    App.HUD.DisplayError(App.GeneralError, 3);
                     return false;
                 }
 

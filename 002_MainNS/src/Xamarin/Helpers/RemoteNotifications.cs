@@ -32,7 +32,7 @@ namespace Xamarin.Helpers
         {
             Xamarin.Forms.INavigation nav = MainPage.Navigation;
             // A ref parameter cannot be used inside a lambda, so the callback reads this copy. The
-            // copy still points to the handled object after line 69 rebinds the caller's variable.
+            // copy still points to the handled object after the reset below rebinds the caller's variable.
             var localRN = remoteNotification;
 
             // Only notifications flagged new are acted on. The reset below clears the flag, so

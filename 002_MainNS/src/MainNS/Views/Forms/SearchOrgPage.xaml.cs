@@ -24,7 +24,7 @@ namespace MainNS.Views.Forms
                 pageContent.IsVisible = false;
                 NavigationPage.SetHasNavigationBar(this, false);
 
-                BackgroundImageSource = (ImageSource)"bg.jpg";
+                BackgroundImageSource = "bg.jpg";
 
             }
         }

@@ -17,9 +17,7 @@ namespace Xamarin.Helpers.Icons
         /// </summary>
         public static IconInfo ByName(string constName)
         {
-            IconInfo icon = GetConstantValue<string>(constName);
-
-            return icon;
+            return GetConstantValue<string>(constName);
         }
 
         /// <summary>
@@ -80,9 +78,9 @@ namespace Xamarin.Helpers.Icons
                         .First()
                         .ToString();
                     }
-                    catch (Exception eee)
+                    catch (Exception ex)
                     {
-                        MainNS.App.SharedCode.CrashLogger(eee, $"Could not find icon: {name}");
+                        MainNS.App.SharedCode.CrashLogger(ex, $"Could not find icon: {name}");
                     }
                 }
             }
