@@ -203,7 +203,8 @@ namespace MainNS.Tests
             Assert.Contains("[notification] Reminder: Board meeting", Shown);
             Do("tap notification: Reminder");
             Assert.Contains("[dialog] Reminder: Board meeting [OK]", Shown.Split("[notification] Reminder")[1]);
-            Assert.Contains("Elections and budget.", Do("tap OK"));
+            Do("tap OK");
+            Assert.Contains("Elections and budget.", WaitFor("Elections and budget."));
 
             Do("push message=Canceled msgtitle=Gala gourl=" + ApiUrl + "/events/ev-999/data gourltype=event", "tap OK");
             Assert.DoesNotContain("[crash]", Shown);
